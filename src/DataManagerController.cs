@@ -1,0 +1,34 @@
+using UnityEngine;
+
+/// <summary>
+/// Loads the car and circuit catalogues of the game's data.
+/// </summary>
+public class DataManagerController : MonoBehaviour
+{
+	#region Public Vars
+	[HideInInspector] public QueryCars queryCars;
+	[HideInInspector] public QueryTracks queryTracks;
+	#endregion
+
+	#region Private Vars
+	private static DataManagerController _instance;
+	#endregion
+
+	#region GetterSetters
+	public static DataManagerController Instance {
+		get
+		{
+			if (_instance == null) Debug.LogError("ERROR: No se puede llamar a la instancia de DataManagerController hasta que no se haya hecho el Awake del gameobject que contiene el script de DataManagerController. Una causa probable es que se esté llamando a DataManagerController desde un método Awake.");
+			return _instance;
+		}
+	}
+	#endregion
+
+	#region Unity Functions
+	void Awake(){
+		_instance = this;
+		queryCars = new QueryCars(Resources.Load<TextAsset>("cars").text);
+		queryTracks = new QueryTracks(Resources.Load<TextAsset>("tracks").text);
+	}
+	#endregion
+}

@@ -1,0 +1,7 @@
+public class TracksTags
+{
+	public int idtrack;
+	public string name;
+	public int moneyToUnlock;
+	public int purchased;
+}
