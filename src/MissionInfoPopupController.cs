@@ -33,9 +33,10 @@ public class MissionInfoPopupController : MonoBehaviour
 	
 	public void show()
 	{
-		_popup.SetActive(true);
-
+		// The key is set before the popup shows, since UILocalize reads it when the label is enabled.
 		setMissionText();
+
+		_popup.SetActive(true);
 		
 		Time.timeScale = 0;
 		Screen.showCursor = true;
