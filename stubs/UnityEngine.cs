@@ -358,11 +358,11 @@ namespace UnityEngine
 		/// </summary>
 		public static void LoadLevel(string name)
 		{
-			Debug.Log("LoadLevel: " + name);
+			Debug.Log("Application.LoadLevel: " + name);
 			loadedLevelName = name;
 		}
 
-		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 	}
 
 	public static class Mathf

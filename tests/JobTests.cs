@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -295,6 +297,39 @@ public class JobTests
 		}
 		run("MoreCoins hide");
 		Assert.False(shown("MoreCoins/Popup"));
+	}
+
+	[Fact]
+	public void anInstalledGamePaysOneHundredCoinsOnce()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		HttpListener server = RewardsServer.start(port);
+		Environment.SetEnvironmentVariable("WWW_SERVER", "http://127.0.0.1:" + port);
+		try
+		{
+			start();
+			run("MoreCoins showInstallGamesWindow");
+			Assert.Equal(3, Scene.find("MoreCoins/Popup/Install/Grid").transform.childCount);
+			Assert.Equal(new[] { "Tiny Farm", "x100" }, new[] { text("MoreCoins/Popup/Install/Grid/1/Title"), text("MoreCoins/Popup/Install/Grid/1/Reward") });
+			Assert.Equal("tinyfarm.png", Scene.find("MoreCoins/Popup/Install/Grid/1/Icon").GetComponent<UITexture>().mainTexture.name);
+
+			run("tap MoreCoins/Popup/Install/Grid/1");
+			Assert.Contains("Application.OpenURL: market://details?id=com.example.tinyfarm", _output.ToString());
+			Assert.Equal(100, PlayerData.Instance.coins);
+			Assert.True(shown("Reward/Popup"));
+
+			run("Reward hide", "tap MoreCoins/Popup/Install/Grid/1");
+			Assert.Equal(100, PlayerData.Instance.coins);
+			Assert.False(shown("Reward/Popup"));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("WWW_SERVER", null);
+			server.Stop();
+		}
 	}
 
 	[Fact]
