@@ -221,10 +221,11 @@ public static class Scene
 		}
 		else if (words.Length == 2)
 		{
-			GameObject target = find(words[0] == "tap" ? words[1] : words[0]);
-			if (target == null) Console.WriteLine("Nothing at " + (words[0] == "tap" ? words[1] : words[0]));
+			string path = (words[0] == "tap") ? words[1] : words[0];
+			GameObject target = find(path);
+			if (target == null) Console.WriteLine("Nothing at " + path);
 			else if (words[0] != "tap") target.SendMessage(words[1]);
-			else if (target.GetComponent<UIButton>() == null || !target.activeInHierarchy) Console.WriteLine("No button on screen at " + words[1]);
+			else if (target.GetComponent<UIButton>() == null || !target.activeInHierarchy) Console.WriteLine("No button on screen at " + path);
 			else target.SendMessage("OnClick");
 		}
 		else if (words.Length > 0) Console.WriteLine("Commands: show | tap <path> | <path> <method>");
