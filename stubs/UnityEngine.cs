@@ -39,7 +39,7 @@ namespace UnityEngine
 			bool was = go.activeInHierarchy;
 			go.destroyed = true;
 			if (was) go.sleep();
-			Host.later.Add(() => { if (go.transform.parent != null) go.transform.parent = null; });
+			Host.later.Add(() => go.transform.parent = null);
 		}
 
 		static GameObject clone(GameObject go, Dictionary<Object, Object> map)
@@ -180,8 +180,9 @@ namespace UnityEngine
 
 		internal void sleep()
 		{
+			// Scripts that got no OnEnable get no OnDisable, so every child can be asked.
 			foreach (Transform child in transform.children.ToArray())
-				if (child.gameObject._active && !child.gameObject.destroyed) child.gameObject.sleep();
+				child.gameObject.sleep();
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour) ((MonoBehaviour)c).sleep();
 		}
