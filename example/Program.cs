@@ -158,6 +158,10 @@ public static class Scene
 		gui.SpecialOfferButton = add<UIButton>(gui.gameObject, "SpecialOffer");
 		IAPControllerNew iap = add<IAPControllerNew>(root, "IAP");
 		gui.SpecialOfferButton.onClick.Add(new EventDelegate(iap, "onUnlockAllButtonClick"));
+		// The store lists the game's products: unlock-all, and the coin packs at the prices of IAPControllerNew's comments.
+		AndroidInAppPurchaseManager.instance.listProducts(iap.unlockAllSKU, "Unlock everything", "1.99",
+			iap.coins2500SKU, "2500 coins", "0.99", iap.coins10000SKU, "10000 coins", "2.99", iap.coins25000SKU, "25000 coins", "4.99",
+			iap.coins50000SKU, "50000 coins", "9.99", iap.coins100000SKU, "100000 coins", "19.99", iap.coins500000SKU, "500000 coins", "49.99");
 		IAPController iapLegacy = add<IAPController>(root, "IAPLegacy");
 		iapLegacy.unlockButton = gui.SpecialOfferButton;
 		iapLegacy.selectCarButton = carSheet.selectButtonContainer.transform.GetChild(0).GetComponent<UIButton>();

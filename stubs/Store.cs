@@ -81,16 +81,13 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 
 	public AndroidInventory inventory = new AndroidInventory();
 
-	public AndroidInAppPurchaseManager()
+	/// <summary>
+	/// The store's listing, as its console holds it: a SKU, a title and a price in euros for each product.
+	/// The host lists the game's products.
+	/// </summary>
+	public void listProducts(params string[] catalogue)
 	{
-		string[] catalogue = {
-			"com.quadabex.furiousdrivingunlockall", "Unlock everything", "1.99",
-			"com.quadabex.furiousdriving.coins2500", "2500 coins", "0.99",
-			"com.quadabex.furiousdriving.coins10000", "10000 coins", "2.99",
-			"com.quadabex.furiousdriving.coins25000", "25000 coins", "4.99",
-			"com.quadabex.furiousdriving.coins50000", "50000 coins", "9.99",
-			"com.quadabex.furiousdriving.coins100000", "100000 coins", "19.99",
-			"com.quadabex.furiousdriving.coins500000", "500000 coins", "49.99" };
+		inventory.products.Clear();
 		for (int i = 0; i < catalogue.Length; i += 3)
 			inventory.products.Add(new GoogleProductTemplate {
 				SKU = catalogue[i], title = catalogue[i + 1], price = catalogue[i + 2] + " €",
