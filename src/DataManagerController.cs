@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Loads the car and circuit catalogues of the game's data.
@@ -27,8 +28,23 @@ public class DataManagerController : MonoBehaviour
 	#region Unity Functions
 	void Awake(){
 		_instance = this;
-		queryCars = new QueryCars(Resources.Load<TextAsset>("cars").text);
-		queryTracks = new QueryTracks(Resources.Load<TextAsset>("tracks").text);
+		queryCars = new QueryCars(readRows("cars"));
+		queryTracks = new QueryTracks(readRows("tracks"));
+	}
+	#endregion
+
+	#region Private Functions
+	/// <summary>
+	/// The comma-separated fields of each line of a text asset, blank lines left out.
+	/// </summary>
+	static List<string[]> readRows(string asset)
+	{
+		List<string[]> rows = new List<string[]>();
+		foreach (string line in Resources.Load<TextAsset>(asset).text.Split('\n'))
+		{
+			if (line.Trim() != string.Empty) rows.Add(line.Trim().Split(','));
+		}
+		return rows;
 	}
 	#endregion
 }

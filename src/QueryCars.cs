@@ -9,14 +9,11 @@ public class QueryCars
 {
 	public enum infotype { power, rpm, speed }
 
-	private List<string[]> _rows = new List<string[]>();
+	private List<string[]> _rows;
 
-	public QueryCars(string text)
+	public QueryCars(List<string[]> rows)
 	{
-		foreach (string line in text.Split('\n'))
-		{
-			if (line.Trim() != string.Empty) _rows.Add(line.Trim().Split(','));
-		}
+		_rows = rows;
 	}
 
 	public int getMaxValue(infotype type)
@@ -35,21 +32,23 @@ public class QueryCars
 	/// </summary>
 	public CarsTags getSpecCar(string key)
 	{
-		foreach (string[] row in _rows)
-		{
-			if (row[0] == key) return toCarsTags(row);
-		}
-		return null;
+		int idcar = _rows.FindIndex(row => row[0] == key);
+		return (idcar < 0) ? null : toCarsTags(idcar);
 	}
 
 	public List<CarsTags> getAllSpecCar()
 	{
-		return _rows.ConvertAll(toCarsTags);
+		List<CarsTags> cars = new List<CarsTags>();
+		for (int idcar = 0; idcar < _rows.Count; idcar++)
+		{
+			cars.Add(toCarsTags(idcar));
+		}
+		return cars;
 	}
 
-	private CarsTags toCarsTags(string[] row)
+	private CarsTags toCarsTags(int idcar)
 	{
-		int idcar = _rows.IndexOf(row);
+		string[] row = _rows[idcar];
 		return new CarsTags { idcar = idcar, model = row[1], power = int.Parse(row[2]), rpm = int.Parse(row[3]), topspeed = int.Parse(row[4]), tiretype = row[5], purchased = PlayerData.Instance.isCarUnlocked(idcar) ? 1 : 0 };
 	}
 }

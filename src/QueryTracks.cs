@@ -7,14 +7,11 @@ using System.Collections.Generic;
 /// </summary>
 public class QueryTracks
 {
-	private List<string[]> _rows = new List<string[]>();
+	private List<string[]> _rows;
 
-	public QueryTracks(string text)
+	public QueryTracks(List<string[]> rows)
 	{
-		foreach (string line in text.Split('\n'))
-		{
-			if (line.Trim() != string.Empty) _rows.Add(line.Trim().Split(','));
-		}
+		_rows = rows;
 	}
 
 	public List<TracksTags> getAllSpecTrack()
