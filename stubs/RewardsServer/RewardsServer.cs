@@ -40,23 +40,21 @@ public static class RewardsServer
 	{
 		string path = context.Request.Url.AbsolutePath;
 		string[] games = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "games.txt"));
-		StringBuilder list = new StringBuilder();
-		bool icon = false;
-		foreach (string game in games)
-		{
-			string[] fields = game.Split(';');
-			if (fields[1] != context.Request.QueryString["appId"]) list.Append(game + "\n");
-			icon |= new Uri(fields[2]).AbsolutePath == path;
-		}
-
 		byte[] body;
-		if (path.EndsWith("/getRewardedGames.php")) body = Encoding.UTF8.GetBytes(list.ToString());
+		if (path.EndsWith("/getRewardedGames.php"))
+		{
+			StringBuilder list = new StringBuilder();
+			foreach (string game in games)
+				if (game.Split(';')[1] != context.Request.QueryString["appId"]) list.Append(game + "\n");
+			body = Encoding.UTF8.GetBytes(list.ToString());
+		}
 		else if (path.EndsWith("/trackRewardedGames.php"))
 		{
 			Console.WriteLine("Rewarded-game click: " + context.Request.Url.Query);
 			body = Encoding.UTF8.GetBytes("OK");
 		}
-		else if (icon) body = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "blank.png"));
+		else if (Array.Exists(games, game => new Uri(game.Split(';')[2]).AbsolutePath == path))
+			body = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "blank.png"));
 		else
 		{
 			context.Response.StatusCode = 404;
