@@ -186,6 +186,12 @@ public class MoreCoinsPopupController : CL_MonoSingleton<MoreCoinsPopupControlle
 		yield return www;
 		game.imageTexture = www.texture;
 		Debug.Log ("Loaded texture for RewardedGame " + game.name);
+		// An item built before its icon arrived takes it now.
+		List<Transform> items = installGrid.GetChildList ();
+		int index = _rewardedGames.IndexOf (game);
+		if (index < items.Count) {
+			items [index].GetComponent<InstallGameItem> ().set (game);
+		}
 	}
 
 	void onInstallGridReposition () {

@@ -220,6 +220,10 @@ public class JobTests
 		PlayerData.Instance.missionSelected = 1;
 		run("MissionInfo show");
 		Assert.StartsWith("Race:", text("MissionInfo/Popup/Text"));
+		run("MissionInfo onCloseClick");
+		PlayerData.Instance.missionSelected = 2;
+		run("MissionInfo show");
+		Assert.StartsWith("Duel:", text("MissionInfo/Popup/Text"));
 		run("MissionInfo onStartClick");
 		MissionInfoPopupController.OnStartRaceClicked -= onStart;
 		Assert.True(started);
