@@ -101,7 +101,7 @@ public class CircuitListController : MonoBehaviour
 		{
 			Debug.Log("CIRCUIT: " + circuitInfo.idtrack + "," + circuitInfo.name);
 
-            GameObject gridItem = NGUITools.AddChild(circuitsGrid.gameObject, circuitBlock) as GameObject;
+            GameObject gridItem = NGUITools.AddChild(circuitsGrid.gameObject, circuitBlock);
 			
 			List<EventDelegate> clickEvent = new List<EventDelegate>();            
             EventDelegate clickDelegate = new EventDelegate(this, "onCircuitThumbClick");

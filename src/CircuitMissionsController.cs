@@ -114,7 +114,7 @@ public class CircuitMissionsController : MonoBehaviour
 
         foreach (Mission mission in _missions)
         {
-            GameObject gridItem = NGUITools.AddChild(missionsGrid.gameObject, missionRow) as GameObject;
+            GameObject gridItem = NGUITools.AddChild(missionsGrid.gameObject, missionRow);
 
             List<EventDelegate> clickEvent = new List<EventDelegate>();
             EventDelegate clickDelegate = new EventDelegate(this, "onItemClick");

@@ -39,20 +39,20 @@ public sealed class Missions
 			    {
                     if (missionCount < missionsToCreate)
                     {
-                        int levelOfImprovementRequired = FDLevelsController.getLevelOfImprovementRequired ((int) level, (int) phase);
-                        Mission.Type missionType = FDLevelsController.getMissionTypeForLevel ((int) level, (int) phase);
+                        int levelOfImprovementRequired = FDLevelsController.getLevelOfImprovementRequired (level, phase);
+                        Mission.Type missionType = FDLevelsController.getMissionTypeForLevel (level, phase);
 				
 			            string title = Localization.Get("TITLE_" + world.ToString() + "_" + phase.ToString() + "_" + level.ToString());
 			            title = GeneralFunctions.ToTitleCase (title.ToLower());
 				
-                        int circuitId = (missionType == Mission.Type.Duel) ? ((int)level / 3) % 4 : ((int)level - (int)level / 3) % 5;
+                        int circuitId = (missionType == Mission.Type.Duel) ? (level / 3) % 4 : (level - level / 3) % 5;
 				
 				        bool completed = PlayerData.Instance.isMissionCompleted(missionCount);
 				
 				        Mission mission = new Mission(missionCount, 
-													  (int) level,
-                                                      (int) phase, 
-                                                      (int) world, 
+													  level,
+                                                      phase, 
+                                                      world, 
 													  title , 
 													  levelOfImprovementRequired, 
 													  missionType, 
