@@ -243,7 +243,7 @@ public class IAPControllerNew : MonoBehaviour
         BuyCoinsItem.enableAllItems();
 	}
 
-    // This function is called whern a consume operation finished
+    // This function is called when a consume operation finished
 	void OnProductConsumed(BillingResult result)
 	{
         Debug.Log("OnProductConsumed: " + result.purchase.SKU);

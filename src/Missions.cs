@@ -118,15 +118,15 @@ public sealed class Missions
 	
 	public List<Mission> getMissionsForPhase (int phase, int world)
 	{
-		List<Mission> missionsForWorld = new List<Mission>();
+		List<Mission> missionsForPhase = new List<Mission>();
 		foreach (Mission mission in missions)
 		{
 			if (mission.phaseNumber == phase && mission.worldNumber == world)
 			{
-				missionsForWorld.Add (mission);
+				missionsForPhase.Add (mission);
 			}
 		}
-		return missionsForWorld;
+		return missionsForPhase;
 	}
 	
 	public Mission getNextMission()

@@ -161,15 +161,15 @@ public class MoreCoinsPopupController : CL_MonoSingleton<MoreCoinsPopupControlle
 			Debug.Log ("Promo data: " + www.text);
 			string[] items = www.text.Split ('\n');
 			foreach (string item in items) {
-				string[] urls = item.Split (';');
+				string[] fields = item.Split (';');
 				// Each line must have exactly four ';'-separated fields in the order
 				// title;appId;image;link. Any other line, such as the blank one after a trailing
 				// newline, is skipped.
-				if (urls.Length == 4) {
-					string title = urls [0];
-					string appIdTo = urls [1];
-					string image = urls [2];
-					string link = urls [3];
+				if (fields.Length == 4) {
+					string title = fields [0];
+					string appIdTo = fields [1];
+					string image = fields [2];
+					string link = fields [3];
 					// The constructor takes the link before the image, which is the reverse of the
 					// field order.
 					RewardedGame game = new RewardedGame (title, appIdTo, link, image);
